@@ -26,7 +26,7 @@ public class AudioTunnel : MonoBehaviour
         //and ingame sound effect will appear
         Car car = other.GetComponentInParent<Car>();
 
-        if (car != null && car.CarType == CarType.player)
+        if (car != null && car.CarType == Car.type.player)
         {
             enterSnapShot.TransitionTo(0.5f);
             if (weatherEffects !=null)
@@ -40,7 +40,7 @@ public class AudioTunnel : MonoBehaviour
     private void OnTriggerExit(Collider other)
     {
         Car car = other.GetComponentInParent<Car>();
-        if(car != null && car.CarType == CarType.player)
+        if(car != null && car.CarType == Car.type.player)
         {
             exitSnapShot.TransitionTo(0.5f);
             if (weatherEffects != null)

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Timeline;
 
 
 public class Car : MonoBehaviour, IUpdateOptimizer

@@ -164,7 +164,7 @@ public class DriftManager : GameManager
     {
         for (int i = 0; i < cars.Count; i++)
         {
-            if (cars[i].CarType == Car.CarTypes.Player)
+            if (cars[i].CarType == Car.type.player)
             {
                 // The cars list order gives the position. Index 0 is first place.
                 playerPosition = i + 1;

@@ -115,7 +115,7 @@ public class KnockoutManager : GameManager
     {
         for (int i = 0; i < cars.Count; i++)
         {
-            if (cars[i].CarType == Car.CarTypes.Player)
+            if (cars[i].CarType == Car.type.player)
             {
                 playerPosition = i + 1;
                 break;
@@ -134,14 +134,14 @@ public class KnockoutManager : GameManager
     private void OnLapCleared(Car car)
     {
         // Only the player's laps cause eliminations. Enemy laps do nothing here.
-        if (car.CarType == Car.CarTypes.Player)
+        if (car.CarType == Car.type.player)
         {
             // The car removed is the last one in the order from the latest GivePosition sort.
             Car otherCar = cars[cars.Count - 1];
             otherCar.DisableCar();
             cars.RemoveAt(cars.Count - 1);
             // If the removed car is the player, the player has been knocked out.
-            if (otherCar.CarType == Car.CarTypes.Player)
+            if (otherCar.CarType == Car.type.player)
             {
                 EndRace();
                 PlayerCanvas.Instance.endLevelPanel.SetActive(true);
@@ -154,7 +154,7 @@ public class KnockoutManager : GameManager
                 // On the final lap the race ends here only if the player leads.
                 if (car.currentLap == lapsCount)
                 {
-                    if (cars[0].CarType == Car.CarTypes.Player)
+                    if (cars[0].CarType == Car.type.player)
                     {
                         EndRace();
                     }

@@ -139,7 +139,7 @@ public class PlayerCanvas : MonoBehaviour
           GameObject item= Instantiate(RuntimeData.Instance.leaderboardPrefab, leaderboardContainer.transform);
             item.transform.localPosition = Vector3.zero;
 
-            if (GameManager.Instance.cars[i].CarType == RaceSystem.Core.Car.CarTypeEnum.PlayerCar)
+            if (GameManager.Instance.cars[i].CarType == Car.type.player)
             {
                 var image = item.GetComponent<Image>();
                 image.color = Color.green;

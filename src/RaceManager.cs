@@ -130,7 +130,7 @@ public class RaceManager : GameManager
     {
         for (int i = 0; i < cars.Count; i++)
         {
-            if (cars[i].CarType == CarTypes.Player)
+            if (cars[i].CarType == Car.type.player)
             {
                 playerPosition = i + 1; // position is index+1 because index start from 0 and position start from 1
                 break;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using RaceSystem.Core;
 using UnityEngine.AI;
 using UnityEngine.UI;
 
@@ -191,7 +190,7 @@ public class TimeTrailManager : GameManager {
         for (int i = 0; i < cars.Count; i++)
         {
            
-            if (cars[i].CarType == RaceSystem.Core.Car.CarTypeEnum.PlayerCar)
+            if (cars[i].CarType == Car.type.player)
             {
                 // Position is the player car's index in cars plus one, so the result depends on
                 // the order of that list.

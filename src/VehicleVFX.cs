@@ -325,7 +325,7 @@ public class VehicleVFX : VehicleAVFX, IUpdateOptimizer
 
     void OnLapCleared(Car car)
     {
-        if (car.CarType == CarType.Player)
+        if (car.CarType == Car.type.player)
         {
             string text = string.Empty;
 

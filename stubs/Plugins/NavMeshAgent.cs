@@ -1,0 +1,5 @@
+// Stand-in for Unity's NavMeshAgent: only a field type in the game; no navigation.
+namespace UnityEngine.AI
+{
+    public class NavMeshAgent : Behaviour { }
+}

@@ -1,0 +1,14 @@
+// Stand-in for TextMesh Pro: text components that hold their text; nothing is drawn.
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public abstract class TMP_Text : MaskableGraphic
+    {
+        [SerializeField] protected string m_text = "";
+        public virtual string text { get { return m_text; } set { m_text = value ?? ""; } }
+    }
+
+    public class TextMeshProUGUI : TMP_Text { }
+}
