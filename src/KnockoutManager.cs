@@ -77,7 +77,7 @@ public class KnockoutManager : GameManager
     {
         for (int i = 1; i < RuntimeData.Instance.levels[DataHandler.Instance.selectedLevelIndex].enemyCount; i++)
         {
-            GameObject car = Instantiate(RuntimeData.Instance.enemyCars[i], startPoints.points[i].position, startPoints.points[i].rotation);
+            GameObject car = Instantiate(RuntimeData.Instance.enemyCars[i - 1], startPoints.points[i].position, startPoints.points[i].rotation);
             ShipAI ai = car.GetComponent<ShipAI>();
             ai.wayPointGroup = wayPointGroup;
 

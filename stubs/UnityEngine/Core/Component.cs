@@ -36,8 +36,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled => !disabled && go != null && go.activeInHierarchy;
-
         internal override bool IsEnabled => !disabled;
     }
 }

@@ -29,7 +29,7 @@ namespace UnityEngine
         static readonly List<(Object obj, double at)> destroys = new List<(Object, double)>();
         static readonly Queue<(string name, AsyncOperation op)> loads = new Queue<(string, AsyncOperation)>();
         static int building;
-        static double time, unscaledTime, fixedAccumulator;
+        static double time, fixedAccumulator;
 
         internal sealed class Timer
         {
@@ -67,8 +67,6 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.unscaledDeltaTime = FrameTime;
-            unscaledTime += FrameTime;
-            Time.unscaledTime = (float)unscaledTime;
             float delta = FrameTime * Time.timeScale;
             time += delta;
             Time.time = (float)time;
@@ -102,6 +100,9 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            // Like quitting: live objects get OnDisable (unhooking static events) before they go.
+            foreach (GameObject go in gameObjects.ToArray())
+                if (!go.destroyed && !go.IsAsset && go.transform.parent == null && go.activeInHierarchy) Deaden(go);
             foreach (GameObject go in gameObjects.ToArray()) MarkDestroyed(go);
             gameObjects.Clear();
             scenes.Clear();
@@ -112,7 +113,7 @@ namespace UnityEngine
             destroys.Clear();
             loads.Clear();
             building = 0;
-            time = unscaledTime = fixedAccumulator = 0;
+            time = fixedAccumulator = 0;
             Time.Reset();
             Input.Reset();
             Application.Reset();

@@ -33,7 +33,7 @@ namespace UnityEngine
                 while (true)
                 {
                     var v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-                    if (v.sqrMagnitude <= 1f) return v;
+                    if (v.x * v.x + v.y * v.y <= 1f) return v;
                 }
             }
         }
