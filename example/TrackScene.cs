@@ -57,7 +57,7 @@ public static class TrackScene
         var tunnel = Make("Tunnel", null, OnRing(Mathf.PI));
         tunnel.transform.rotation = Quaternion.LookRotation(Heading(Mathf.PI));
         var tunnelBox = tunnel.AddComponent<BoxCollider>();
-        tunnelBox.size = new Vector3(30, 10, 20);
+        tunnelBox.size = new Vector3(50, 10, 20);
         tunnelBox.isTrigger = true;
         var audioTunnel = tunnel.AddComponent<AudioTunnel>();
         audioTunnel.enterSnapShot = Snapshot(mixer, "Tunnel");
@@ -109,6 +109,7 @@ public static class TrackScene
         sounds.carEliminated = Sound("CarEliminated", sounds.transform);
         sounds.carCrash = Sound("CarCrash", sounds.transform);
         sounds.BGM = Sound("BGM", sounds.transform);
+        sounds.BGM.loop = true;
         sounds.inGameSnapShot = Snapshot(mixer, "InGame");
         sounds.endGameSnapShot = Snapshot(mixer, "EndGame");
 
