@@ -177,6 +177,9 @@ public static class Host
         line.Append(" rims " + (wheel != null ? wheel.name : "none"));
         var parts = (car.Find("Parts")?.Cast<Transform>() ?? Enumerable.Empty<Transform>()).Where(p => p.gameObject.activeSelf).Select(p => p.name);
         line.Append(" parts [" + string.Join(", ", parts) + "]");
+        var racer = car.GetComponent<global::Car>();
+        if (racer != null)
+            line.Append(" lap " + racer.currentLap + " waypoint " + racer.currentWayPoint);
         return line.ToString();
     }
 

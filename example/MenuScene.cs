@@ -186,7 +186,7 @@ public static class MenuScene
     {
         var career = Make("Career");
         var selection = career.AddComponent<LevelSelection>();
-        selection.lockImage = Make("ChapterLock", career.transform);
+        selection.lockImage = Make("ChapterLock", career.transform, false);
         selection.chapterImage = Make("ChapterImage", career.transform).AddComponent<Image>();
         selection.chapterSprites = Many(Chapters, i => Sprite("Chapter " + (i + 1)));
         selection.chapterAddReward = Many(Chapters, i => "Watch an ad for $" + 100 * (i + 1));
