@@ -38,15 +38,6 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>Reads interleaved samples from frame offsetSamples on, wrapping at the end as Unity does.</summary>
-        public bool GetData(float[] data, int offsetSamples)
-        {
-            if (data == null || this.data.Length == 0) return false;
-            int start = offsetSamples * m_Channels;
-            for (int i = 0; i < data.Length; i++) data[i] = this.data[(start + i) % this.data.Length];
-            return true;
-        }
-
         internal float Sample(int frame, int channel) { return data[frame * m_Channels + channel]; }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
 
         [SerializeField] AudioClip m_Clip;
         [SerializeField] bool m_Loop;
-        [SerializeField] float m_Volume = 1f;
         float m_Time;
 
         /// <summary>Giving a playing source another clip stops it, as in Unity.</summary>
@@ -22,7 +21,6 @@ namespace UnityEngine
             set { if (!ReferenceEquals(value, m_Clip)) { Stop(); m_Clip = value; } }
         }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-        public float volume { get { return m_Volume; } set { m_Volume = System.Math.Clamp(value, 0f, 1f); } }
         public bool isPlaying { get { return playing.Contains(this) && Audible; } }
 
         /// <summary>Playhead in seconds.</summary>
@@ -76,8 +74,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Magnitude spectrum of the 2*N clip samples from the playhead on (N = samples.Length, a power of two
-        /// from 64 to 8192), windowed, N bins. Scaled so a sine of amplitude A in a bin reads about A/2 there
-        /// (times volume). All zeros when not playing.
+        /// from 64 to 8192), windowed, N bins. Scaled so a sine of amplitude A in a bin reads about A/2 there.
+        /// All zeros when not playing.
         /// </summary>
         public void GetSpectrumData(float[] samples, int channel, FFTWindow window)
         {
@@ -105,7 +103,7 @@ namespace UnityEngine
                 re[i] = m_Clip.Sample((int)frame, ch) * w;
             }
             Fft(re, im);
-            double scale = m_Volume / windowSum;
+            double scale = 1.0 / windowSum;
             for (int k = 0; k < n; k++)
                 samples[k] = (float)(System.Math.Sqrt(re[k] * re[k] + im[k] * im[k]) * scale);
         }

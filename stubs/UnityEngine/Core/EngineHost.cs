@@ -16,7 +16,6 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; set; }
         public static List<string> Log { get; } = new List<string>();
-        public static int FrameCount => Time.frameCount;
 
         const float FrameTime = 1f / 60f;
 

@@ -19,7 +19,6 @@ namespace UnityEngine
     {
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
-        public int fingerId { get; set; }
 
         public Touch(Vector2 position, TouchPhase phase) : this() { this.position = position; this.phase = phase; }
     }
@@ -36,7 +35,6 @@ namespace UnityEngine
         public static Vector3 acceleration { get; internal set; }
 
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => keysDown.Contains(key);
         public static bool GetMouseButtonDown(int button) => keysDown.Contains(KeyCode.Mouse0 + button);
 
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;

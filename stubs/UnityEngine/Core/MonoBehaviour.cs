@@ -28,6 +28,5 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             EngineHost.invokes.Add(new EngineHost.Timer(this, methodName, Time.time + time, repeatRate));
 
-        public void CancelInvoke() => EngineHost.invokes.RemoveAll(t => t.owner == this);
     }
 }

@@ -67,7 +67,6 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
         public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
-        public Vector3 TransformPoint(Vector3 point) => position + rotation * point;
 
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }

@@ -3,11 +3,9 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        [SerializeField] float m_FieldOfView = 60f;
         [SerializeField] RenderTexture m_TargetTexture;
         RenderTexture frame, screen;
 
-        public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
         /// <summary>Where the image goes; null means the screen.</summary>
         public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
 

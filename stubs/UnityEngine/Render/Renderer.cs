@@ -31,8 +31,7 @@ namespace UnityEngine
     {
         [SerializeField] Mesh m_Mesh;
 
-        public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
-        /// <summary>The same mesh as sharedMesh (the stand-in makes no per-filter copy).</summary>
+        /// <summary>The stand-in makes no per-filter copy of the mesh.</summary>
         public Mesh mesh { get { return m_Mesh; } set { m_Mesh = value; } }
     }
 

@@ -38,7 +38,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { AddCall(call, false); }
-        public void RemoveListener(UnityAction call) { RemoveCall(call); }
         /// <summary>Host-facing: a listener wired in the scene, as the editor's event list does.</summary>
         public void AddPersistentListener(UnityAction call) { AddCall(call, true); }
 
@@ -52,7 +51,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { AddCall(call, false); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
         /// <summary>Host-facing: a listener wired in the scene.</summary>
         public void AddPersistentListener(UnityAction<T0> call) { AddCall(call, true); }
 

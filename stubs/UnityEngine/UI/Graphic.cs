@@ -18,10 +18,8 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         [SerializeField] Sprite m_Sprite;
-        [SerializeField] float m_FillAmount = 1f;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = System.Math.Clamp(value, 0f, 1f); } }
 
         /// <summary>Unity sizes the RectTransform to the sprite; the stand-in has no layout, so nothing changes.</summary>
         public void SetNativeSize() { }
