@@ -65,6 +65,7 @@ static class Race
     }
 }
 
+[Collection("Engine")]
 public class RaceTests
 {
     [Fact]
