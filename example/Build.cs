@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Audio;
 
 /// <summary>
 /// Small helpers the scene builders use to put objects together, as the editor would.
@@ -128,10 +127,5 @@ public static class Build
     public static AudioSource Sound(string name, Transform parent)
     {
         return Make(name, parent).AddComponent<AudioSource>();
-    }
-
-    public static AudioMixerSnapshot Snapshot(AudioMixer mixer, string name)
-    {
-        return new AudioMixerSnapshot(mixer, name);
     }
 }

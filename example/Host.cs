@@ -14,8 +14,6 @@ using UnityEngine.UI;
 /// </summary>
 public static class Host
 {
-    public const float FrameRate = 60f;
-
     /// <summary>Starts the game afresh; the save lives under dataPath.</summary>
     public static void Boot(string dataPath)
     {

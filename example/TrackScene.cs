@@ -60,8 +60,8 @@ public static class TrackScene
         tunnelBox.size = new Vector3(50, 10, 20);
         tunnelBox.isTrigger = true;
         var audioTunnel = tunnel.AddComponent<AudioTunnel>();
-        audioTunnel.enterSnapShot = Snapshot(mixer, "Tunnel");
-        audioTunnel.exitSnapShot = Snapshot(mixer, "Outside");
+        audioTunnel.enterSnapShot = new AudioMixerSnapshot(mixer, "Tunnel");
+        audioTunnel.exitSnapShot = new AudioMixerSnapshot(mixer, "Outside");
 
         var weather = Particles("Weather", null, true);
         weather.gameObject.tag = "Weather";
@@ -110,8 +110,8 @@ public static class TrackScene
         sounds.carCrash = Sound("CarCrash", sounds.transform);
         sounds.BGM = Sound("BGM", sounds.transform);
         sounds.BGM.loop = true;
-        sounds.inGameSnapShot = Snapshot(mixer, "InGame");
-        sounds.endGameSnapShot = Snapshot(mixer, "EndGame");
+        sounds.inGameSnapShot = new AudioMixerSnapshot(mixer, "InGame");
+        sounds.endGameSnapShot = new AudioMixerSnapshot(mixer, "EndGame");
 
         var hud = Make("HUD").AddComponent<PlayerCanvas>();
         var gameUi = Make("GameUI", hud.transform);

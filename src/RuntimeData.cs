@@ -16,7 +16,7 @@ public class RuntimeData : MonoBehaviour
     public GameObject[] enemyCars;
     public GameObject leaderboardPrefab;
     public AudioClip[] gameplayMusic;
-    public Queue<GameReward> rewardQueue = new Queue<GameReward>();
+    public Queue<GameReward> rewardQueue;
 
     private static RuntimeData _instance;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Audio;
 using Xunit;
 using static Play;
 
@@ -175,7 +174,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J19_WinningACareerRacePaysSavesAndMarksTheLevel()
+    public void J19_J24_WinningACareerRacePaysSavesMarksTheLevelAndFillsTheEndPanel()
     {
         Race.Career(0);
         int balance = Data.balance;
@@ -189,6 +188,18 @@ public class RaceTests
         Assert.True(IsOpen("EndLevelPanel"));
         Assert.NotNull(Race.Player.GetComponent<ShipAI>());
         Assert.True(Race.Player.isActive);
+
+        Assert.Equal("1", Shown("EndPosition"));
+        Assert.Equal("100", Shown("LevelReward"));
+        Assert.Equal("50", Shown("PositionReward"));
+        Assert.Equal("0x 20", Shown("TakeDowns"));
+        Assert.Equal("150", Shown("Total"));
+
+        Do("call PlayerCanvas ShowLeaderboard");
+        var rows = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Image>().Where(i => i.name == "LeaderboardRow(Clone)").ToList();
+        Assert.Equal(4, rows.Count);
+        Assert.Equal(Color.green, rows.Single(r => r.GetComponentsInChildren<TMPro.TextMeshProUGUI>()[1].text == "Player").color);
+        Assert.Equal("1", rows[0].GetComponentsInChildren<TMPro.TextMeshProUGUI>()[0].text);
     }
 
     [Fact]
@@ -229,7 +240,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J21_TimeTrialCountsDownChargesCollisionsAndEndsWithTheClock()
+    public void J21_J23_TimeTrialChargesAWallHitWhichPushesTheCarOffAndEndsWithTheClock()
     {
         Race.Free(Race.TimeTrial);
         var trial = (TimeTrailManager)Race.Manager;
@@ -244,7 +255,9 @@ public class RaceTests
         before = trial.timeFoRace;
         collided.DynamicInvoke();
         Assert.Equal(before, trial.timeFoRace);
+        float x = Race.Player.transform.position.x;
         Do("wait 1");
+        Assert.True(Race.Player.transform.position.x > x + 3);
         before = trial.timeFoRace;
         collided.DynamicInvoke();
         Assert.Equal(before - 2, trial.timeFoRace);
@@ -280,7 +293,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J23_RammingOnNosTakesACarDownAndAWallPushesTheCarOff()
+    public void J23_RammingOnNosTakesACarDownAndAPickupRefillsNos()
     {
         Race.Free(Race.RaceType);
         Do("hold Vertical 1", "hold Horizontal -1", "wait 0.3", "hold Jump 1", "wait 0.05", "hold Jump 0", "wait 1.5");
@@ -289,34 +302,10 @@ public class RaceTests
         Assert.Equal(1, Race.Manager.enemyCars.Count(o => o.destroyed));
         Assert.True(Time.timeScale < 1);
 
-        Race.Free(Race.TimeTrial);
-        Do("hold Vertical 1", "wait 3.1");
-        float x = Race.Player.transform.position.x;
-        Do("wait 0.5");
-        Assert.True(Race.Player.transform.position.x > x + 3);
-
         var movement = Race.Player.movement;
         movement.nosAmount = 1.8f;
         movement.IncreamentNos();
         Assert.Equal(movement.maxNos, movement.nosAmount);
-    }
-
-    [Fact]
-    public void J24_EndPanelAndLeaderboard()
-    {
-        Race.Career(0);
-        Race.DriveToTheEnd();
-        Assert.Equal("1", Shown("EndPosition"));
-        Assert.Equal("100", Shown("LevelReward"));
-        Assert.Equal("50", Shown("PositionReward"));
-        Assert.Equal("0x 20", Shown("TakeDowns"));
-        Assert.Equal("150", Shown("Total"));
-
-        Do("call PlayerCanvas ShowLeaderboard");
-        var rows = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Image>().Where(i => i.name == "LeaderboardRow(Clone)").ToList();
-        Assert.Equal(4, rows.Count);
-        Assert.Equal(Color.green, rows.Single(r => r.GetComponentsInChildren<TMPro.TextMeshProUGUI>()[1].text == "Player").color);
-        Assert.Equal("1", rows[0].GetComponentsInChildren<TMPro.TextMeshProUGUI>()[0].text);
     }
 
     [Fact]

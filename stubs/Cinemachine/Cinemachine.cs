@@ -33,8 +33,6 @@ namespace Cinemachine
 
     public struct LensSettings
     {
-        public static LensSettings Default { get { return new LensSettings { FieldOfView = 40f, Dutch = 0f }; } }
-
         public float FieldOfView;
         /// <summary>Roll of the camera, in degrees.</summary>
         public float Dutch;
@@ -42,7 +40,7 @@ namespace Cinemachine
 
     public class CinemachineVirtualCamera : CinemachineVirtualCameraBase
     {
-        public LensSettings m_Lens = LensSettings.Default;
+        public LensSettings m_Lens = new LensSettings { FieldOfView = 40f };
     }
 
     public class CinemachineTransposer : MonoBehaviour

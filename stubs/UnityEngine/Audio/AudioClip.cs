@@ -23,11 +23,11 @@ namespace UnityEngine
         }
 
         /// <summary>Sample frames per channel.</summary>
-        public int samples { get { return m_Samples; } }
-        public int channels { get { return m_Channels; } }
-        public int frequency { get { return m_Frequency; } }
+        internal int samples { get { return m_Samples; } }
+        internal int channels { get { return m_Channels; } }
+        internal int frequency { get { return m_Frequency; } }
         /// <summary>Seconds.</summary>
-        public float length { get { return (float)m_Samples / m_Frequency; } }
+        internal float length { get { return (float)m_Samples / m_Frequency; } }
 
         /// <summary>Writes interleaved samples from frame offsetSamples on, wrapping at the end as Unity does.</summary>
         public bool SetData(float[] data, int offsetSamples)

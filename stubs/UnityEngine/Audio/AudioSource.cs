@@ -23,13 +23,6 @@ namespace UnityEngine
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
         public bool isPlaying { get { return playing.Contains(this) && Audible; } }
 
-        /// <summary>Playhead in seconds.</summary>
-        public float time
-        {
-            get { return m_Time; }
-            set { m_Time = m_Clip != null ? System.Math.Clamp(value, 0f, m_Clip.length) : 0f; }
-        }
-
         bool Audible { get { return this != null && enabled && gameObject.activeInHierarchy; } }
 
         public void Play()
@@ -42,11 +35,6 @@ namespace UnityEngine
             m_Time = 0;
             if (m_Clip == null) return;
             playing.Add(this);
-        }
-
-        public void Pause()
-        {
-            playing.Remove(this);
         }
 
         public void Stop()

@@ -19,8 +19,6 @@ namespace UnityEngine
     {
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
-
-        public Touch(Vector2 position, TouchPhase phase) : this() { this.position = position; this.phase = phase; }
     }
 
     public static class Input

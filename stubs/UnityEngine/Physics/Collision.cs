@@ -26,10 +26,9 @@ namespace UnityEngine
 
         /// <summary>The other side's collider.</summary>
         public Collider collider { get; }
-        public Rigidbody rigidbody { get; }
+        readonly Rigidbody rigidbody;
         /// <summary>As in Unity: the other side's Rigidbody object if it has one, else its collider's object.</summary>
         public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
-        public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider.transform; } }
         /// <summary>This body's velocity minus the other's, taken before the contact was resolved.</summary>
         public Vector3 relativeVelocity { get; }
         public ContactPoint[] contacts { get; }

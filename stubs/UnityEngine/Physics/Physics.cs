@@ -6,9 +6,7 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        internal static readonly Vector3 DefaultGravity = new Vector3(0, -9.81f, 0);
-
-        public static Vector3 gravity { get; set; } = DefaultGravity;
+        internal static readonly Vector3 Gravity = new Vector3(0, -9.81f, 0);
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
@@ -20,14 +18,9 @@ namespace UnityEngine
                 if (!c.RaycastShape(ray, maxDistance, out float d, out Vector3 n)) continue;
                 if (any && d >= hitInfo.distance) continue;
                 any = true;
-                hitInfo = new RaycastHit { collider = c, distance = d, normal = n, point = ray.GetPoint(d) };
+                hitInfo = new RaycastHit { distance = d, normal = n };
             }
             return any;
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
         }
     }
 
@@ -66,7 +59,6 @@ namespace UnityEngine
         internal static void Clear()
         {
             touching.Clear();
-            Physics.gravity = Physics.DefaultGravity;
         }
 
         internal static void Step(float dt)

@@ -6,7 +6,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         [SerializeField] float m_Mass = 1f;
-        [SerializeField] float m_Drag;
         [SerializeField] float m_AngularDrag = 0.05f;
         [SerializeField] bool m_UseGravity = true;
         [SerializeField] bool m_IsKinematic;
@@ -18,31 +17,19 @@ namespace UnityEngine
         // Pushes gathered since the last step; all of them act at the next fixed step, as in Unity.
         Vector3 accel, velChange, angAccel, angVelChange;
 
-        public float mass { get { return m_Mass; } set { m_Mass = System.Math.Max(value, 1e-7f); } }
-        public float drag { get { return m_Drag; } set { m_Drag = value; } }
-        public float angularDrag { get { return m_AngularDrag; } set { m_AngularDrag = value; } }
-        public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
         public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
 
         public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
         /// <summary>World-space, radians per second.</summary>
         public Vector3 angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
 
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+        public Quaternion rotation { get { return transform.rotation; } }
 
         public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            if (m_IsKinematic || !gameObject.activeInHierarchy) return;
-            switch (mode)
-            {
-                case ForceMode.Force: accel += force * (1f / m_Mass); break;
-                case ForceMode.Acceleration: accel += force; break;
-                case ForceMode.Impulse: velChange += force * (1f / m_Mass); break;
-                case ForceMode.VelocityChange: velChange += force; break;
-            }
+            Gather(force, mode, ref accel, ref velChange);
         }
 
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)
@@ -55,14 +42,16 @@ namespace UnityEngine
         /// <summary>World-space torque; the inertia is taken as the mass about every axis.</summary>
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
+            Gather(torque, mode, ref angAccel, ref angVelChange);
+        }
+
+        // Force and Acceleration act over the step; Impulse and VelocityChange at once. Force and Impulse divide by the mass.
+        void Gather(Vector3 push, ForceMode mode, ref Vector3 rate, ref Vector3 change)
+        {
             if (m_IsKinematic || !gameObject.activeInHierarchy) return;
-            switch (mode)
-            {
-                case ForceMode.Force: angAccel += torque * (1f / m_Mass); break;
-                case ForceMode.Acceleration: angAccel += torque; break;
-                case ForceMode.Impulse: angVelChange += torque * (1f / m_Mass); break;
-                case ForceMode.VelocityChange: angVelChange += torque; break;
-            }
+            if (mode == ForceMode.Force || mode == ForceMode.Impulse) push = push * (1f / m_Mass);
+            if (mode == ForceMode.Force || mode == ForceMode.Acceleration) rate += push;
+            else change += push;
         }
 
         /// <summary>Torque about the body's own axes.</summary>
@@ -76,8 +65,8 @@ namespace UnityEngine
         {
             if (!m_IsKinematic)
             {
-                Vector3 g = m_UseGravity ? Physics.gravity : Vector3.zero;
-                m_Velocity = (m_Velocity + (g + accel) * dt + velChange) * (1f / (1f + m_Drag * dt));
+                Vector3 g = m_UseGravity ? Physics.Gravity : Vector3.zero;
+                m_Velocity = m_Velocity + (g + accel) * dt + velChange;
                 m_AngularVelocity = (m_AngularVelocity + angAccel * dt + angVelChange) * (1f / (1f + m_AngularDrag * dt));
                 float w = m_AngularVelocity.magnitude;
                 if (w > MaxAngularVelocity) { m_AngularVelocity = m_AngularVelocity * (MaxAngularVelocity / w); w = MaxAngularVelocity; }

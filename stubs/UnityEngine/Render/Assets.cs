@@ -6,22 +6,18 @@ namespace UnityEngine
     public class Texture : Object
     {
         protected Texture() { }
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
     }
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { }
     }
 
     public class RenderTexture : Texture
     {
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-        public int depth { get; set; }
+        public RenderTexture(int width, int height, int depth) { }
 
-        /// <summary>Host-facing: the texture and material of the last Graphics.Blit into this one.</summary>
-        public Texture BlitSource { get; internal set; }
+        /// <summary>Host-facing: the material of the last Graphics.Blit into this one.</summary>
         public Material BlitMaterial { get; internal set; }
     }
 
@@ -48,9 +44,6 @@ namespace UnityEngine
             name = source.name;
             foreach (var kv in source.props) props[kv.Key] = kv.Value;
         }
-
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
         public void SetFloat(string name, float value) { props[name] = value; }
         public float GetFloat(string name) { return props.TryGetValue(name, out object v) && v is float f ? f : 0f; }

@@ -34,11 +34,10 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        /// <summary>dest takes src through mat: the stand-in records both on dest.</summary>
+        /// <summary>dest takes src through mat: the stand-in records the material on dest.</summary>
         public static void Blit(Texture source, RenderTexture dest, Material mat = null)
         {
             if (dest == null) return;
-            dest.BlitSource = source;
             dest.BlitMaterial = mat;
         }
     }
@@ -46,7 +45,6 @@ namespace UnityEngine
     /// <summary>Editor drawing aids: they draw nothing.</summary>
     public static class Gizmos
     {
-        public static Color color { get; set; } = Color.white;
         public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
         public static void DrawLine(Vector3 from, Vector3 to) { }

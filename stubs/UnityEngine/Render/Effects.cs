@@ -9,7 +9,6 @@ namespace UnityEngine
         [SerializeField] float m_StartSize = 1f;
         bool touched, playing;   // Play/Stop called; until then playOnAwake decides
 
-        public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
         public bool isPlaying { get { return gameObject.activeInHierarchy && (touched ? playing : m_PlayOnAwake); } }
 
         public float emissionRate { get { return m_EmissionRate; } set { m_EmissionRate = value; } }
@@ -36,12 +35,10 @@ namespace UnityEngine
         [SerializeField] float m_Alpha = 1f;
         [SerializeField] bool m_Interactable = true;
         [SerializeField] bool m_BlocksRaycasts = true;
-        [SerializeField] bool m_IgnoreParentGroups;
 
         /// <summary>Clamped to 0..1 as in Unity.</summary>
         public float alpha { get { return m_Alpha; } set { m_Alpha = System.Math.Clamp(value, 0f, 1f); } }
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
         public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
-        public bool ignoreParentGroups { get { return m_IgnoreParentGroups; } set { m_IgnoreParentGroups = value; } }
     }
 }

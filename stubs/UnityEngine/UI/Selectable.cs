@@ -31,7 +31,6 @@ namespace UnityEngine.UI
                 CanvasGroup g = t.GetComponent<CanvasGroup>();
                 if (g == null || !g.enabled) continue;
                 if (!g.interactable) return false;
-                if (g.ignoreParentGroups) break;
             }
             return true;
         }
@@ -56,18 +55,16 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [SerializeField] float m_MinValue;
         [SerializeField] float m_MaxValue = 1f;
         [SerializeField] float m_Value;
 
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; this.value = m_Value; } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; this.value = m_Value; } }
 
-        /// <summary>Kept within minValue..maxValue.</summary>
+        /// <summary>Kept within 0..maxValue.</summary>
         public float value
         {
             get { return m_Value; }
-            set { m_Value = Math.Max(m_MinValue, Math.Min(m_MaxValue, value)); }
+            set { m_Value = Math.Max(0f, Math.Min(m_MaxValue, value)); }
         }
     }
 }

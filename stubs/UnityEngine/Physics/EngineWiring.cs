@@ -1,11 +1,11 @@
-// Stand-in wiring: hooks the physics step, image effects and audio playheads into CORE's loop, and clears their state on reset.
+// Stand-in wiring: hooks the physics step, image effects and audio playheads into the player loop, and clears their state on reset.
 using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    internal static class LeafInit
+    internal static class EngineWiring
     {
-#pragma warning disable CA2255 // the stand-in wires itself into CORE's loop when the assembly loads
+#pragma warning disable CA2255 // the stand-in wires itself into the player loop when the assembly loads
         [ModuleInitializer]
 #pragma warning restore CA2255
         internal static void Init()
@@ -23,7 +23,6 @@ namespace UnityEngine
             AudioSource.ClearPlaying();
             UI.Extensions.VRInputModule.ResetStatics();
             GoogleAnalyticsV4.instance = null;
-            Gizmos.color = Color.white;
         }
     }
 }
