@@ -111,8 +111,11 @@ public class GameManager : MonoBehaviour
 
 
 
-        // A fresh queue each race, so rewards from UpdateLevel belong only to this race.
+        // A fresh queue and an empty race record each race, so rewards from UpdateLevel and the
+        // scores belong only to this race.
         RuntimeData.Instance.rewardQueue = new Queue<GameReward>();
+        PlayerRunTimeData record = PlayerRunTimeData.Instance;
+        record.pos = record.levelScore = record.posScore = record.total = record.takeDowns = 0;
         
         // Lap count comes from the level's manager prefab, not from this scene's value.
         lapsCount = RuntimeData.Instance.levels[DataHandler.Instance.selectedLevelIndex].managerPrefab.GetComponent<GameManager>().lapsCount;

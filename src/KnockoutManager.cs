@@ -144,9 +144,6 @@ public class KnockoutManager : GameManager
             if (otherCar.CarType == Car.type.player)
             {
                 EndRace();
-                PlayerCanvas.Instance.endLevelPanel.SetActive(true);
-                PlayerCanvas.Instance.ShowEndRaceDetail(timeTillStart, playerPosition, PlayerRunTimeData.Instance.levelScore,
-                PlayerRunTimeData.Instance.takeDowns, PlayerRunTimeData.Instance.pos);
                 PlayerCanvas.Instance.Analytics("Level Failed" + DataHandler.Instance.selectedLevelIndex);
             }
             else

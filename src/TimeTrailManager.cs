@@ -81,9 +81,9 @@ public class TimeTrailManager : GameManager {
 
     void Update()
     {
-        // Once gameover is set, neither base.Update nor the end checks run, so the end blocks
-        // below run only once.
-        if (gameover)
+        // Before the start and once gameover is set, neither base.Update nor the end checks run,
+        // so the clock waits for the cars and the end blocks below run only once.
+        if (gameover || !gameStart)
             return;
 
         base.Update();

@@ -246,8 +246,8 @@ public class VehicleSelection : MonoBehaviour
         int balance = DataHandler.Instance.data.balance;
         // Cost is charged from the current count before it is incremented: count 0 gives log13(1)
         // = 0, so the first speed upgrade is free; count 1 gives 1500 * log13(2), about 405,
-        // truncated to 405.
-        int cost = (int)(1500 * Mathf.Log(DataHandler.Instance.data.carData[carIndex].SpeedUpgradeCount + 1, 13));
+        // rounded as the label is.
+        int cost = Mathf.RoundToInt(1500 * Mathf.Log(DataHandler.Instance.data.carData[carIndex].SpeedUpgradeCount + 1, 13));
         if (balance < cost)
         {
             InsufficentBalance();
@@ -272,10 +272,7 @@ public class VehicleSelection : MonoBehaviour
             return;
         }
         int balance = DataHandler.Instance.data.balance;
-        // The charge here uses 1500 and base 13, while the label set below uses 1700 and base 12,
-        // so the shown price and the amount deducted can differ; count 1 shows 1700 * log12(2),
-        // about 474, but charges about 405.
-        int cost = (int)(1500 * Mathf.Log(DataHandler.Instance.data.carData[carIndex].AccelUpgradeCount + 1, 13));
+        int cost = Mathf.RoundToInt(1700 * Mathf.Log(DataHandler.Instance.data.carData[carIndex].AccelUpgradeCount + 1, 12));
         if (balance < cost)
         {
             InsufficentBalance();
@@ -298,9 +295,7 @@ public class VehicleSelection : MonoBehaviour
             return;
         }
         int balance = DataHandler.Instance.data.balance;
-        // Charged with base 13 while the label uses base 7: at count 1 the label shows about 534
-        // and the charge is about 405.
-        int cost = (int)(1500 * Mathf.Log(DataHandler.Instance.data.carData[carIndex].HandllingUpgradeCount + 1, 13));
+        int cost = Mathf.RoundToInt(1500 * Mathf.Log(DataHandler.Instance.data.carData[carIndex].HandllingUpgradeCount + 1, 7));
         if (balance < cost)
         {
             InsufficentBalance();
@@ -323,9 +318,7 @@ public class VehicleSelection : MonoBehaviour
             return;
         }
         int balance = DataHandler.Instance.data.balance;
-        // Charged with multiplier 1500 while the label uses 1200 after an upgrade and 2200 when
-        // the tab is opened, so the three figures disagree for the same count.
-        int cost = (int)(1500 * Mathf.Log(DataHandler.Instance.data.carData[carIndex].nosUpgradeCount + 1, 13));
+        int cost = Mathf.RoundToInt(2200 * Mathf.Log(DataHandler.Instance.data.carData[carIndex].nosUpgradeCount + 1, 13));
         if (balance < cost)
         {
             InsufficentBalance();
@@ -334,7 +327,7 @@ public class VehicleSelection : MonoBehaviour
         {
             DataHandler.Instance.data.carData[carIndex].nos += 0.2f;
             DataHandler.Instance.data.carData[carIndex].nosUpgradeCount++;
-            SetPrices(1200, 13, DataHandler.Instance.data.carData[carIndex].nosUpgradeCount);
+            SetPrices(2200, 13, DataHandler.Instance.data.carData[carIndex].nosUpgradeCount);
             SetupSpecs(carIndex);
             DataHandler.Instance.DecreamentBalance(cost);
         }
@@ -356,13 +349,12 @@ public class VehicleSelection : MonoBehaviour
     private void ChangeUpgradeSetup(int idUp)
     {
         MainMenu.Instance.carUpgradeBtn.onClick.RemoveAllListeners();
+        carIndex = DataHandler.Instance.selectedCarIndex;
         switch (idUp)
         {
             case 0:
                 MainMenu.Instance.carUpgradeBtn.onClick.AddListener(UpgradeSpeed);
                 Debug.Log("Upgrade speed");
-                // carIndex is whatever was last stored by an upgrade or SetPrices, not freshly
-                // read here, so on the first call from Start it still holds its default of 0.
                 SetPrices(1500, 13, DataHandler.Instance.data.carData[carIndex].SpeedUpgradeCount);
                 break;
             case 1:
@@ -494,6 +486,7 @@ public class VehicleSelection : MonoBehaviour
     /// </summary>
     public void ChangeBonnetSticker(int index)
     {
+        MainMenu.Instance.stickerBuy.gameObject.SetActive(false);
         if (index == -1)
         {
             bonnetProjectors[DataHandler.Instance.selectedCarIndex].enabled = false;
@@ -541,8 +534,7 @@ public class VehicleSelection : MonoBehaviour
         ChangeBonnetSticker(bonnetStickerIndex);
     }
     /// <summary>
-    /// Reverts any previewed unowned sticker to the saved ones; side goes first because it hides
-    /// the shared buy button.
+    /// Reverts any previewed unowned sticker to the saved ones; each hides the shared buy button.
     /// </summary>
     public void ResetStickers()
     {
@@ -551,8 +543,7 @@ public class VehicleSelection : MonoBehaviour
     }
     public void ChangeSideSticker(int index)
     {
-        // Hides the shared sticker buy button first, so only the bonnet path can leave it visible
-        // after ResetStickers.
+        // Hides the shared sticker buy button first, as ChangeBonnetSticker does.
         MainMenu.Instance.stickerBuy.gameObject.SetActive(false);
         if (index == -1)
         {
