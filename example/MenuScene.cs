@@ -194,6 +194,8 @@ public static class MenuScene
         selection.levelName = Label("LevelName", career.transform);
         selection.levelDetails = Label("LevelDetails", career.transform);
         selection.loadingSlider = loadingSlider;
+        // The editor wires the garage's Career button to refresh the chapter locks and completed marks.
+        GameObject.Find("CareerButton").GetComponent<Button>().onClick.AddPersistentListener(selection.UnlockLevels);
 
         var scroll = Make("ChapterScroll", career.transform).AddComponent<HorizontalScrollSnap>();
         scroll.OnSelectionPageChangedEvent.AddPersistentListener(page => selection.ChangeChapter());

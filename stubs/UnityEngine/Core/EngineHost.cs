@@ -384,8 +384,11 @@ namespace UnityEngine
         // Unloads every scene object not kept by DontDestroyOnLoad, then builds the scene with Awake/OnEnable held until it is built.
         static void DoLoad(string name)
         {
-            foreach (GameObject go in gameObjects.ToArray())
-                if (!go.destroyed && go.transform.parent == null && !go.IsAsset && !go.dontDestroyOnLoad) DestroyNow(go);
+            // As Unity unloads a scene: every object is disabled while all of them still exist, then all go.
+            GameObject[] unloaded = gameObjects.Where(go => !go.destroyed && go.transform.parent == null && !go.IsAsset && !go.dontDestroyOnLoad).ToArray();
+            foreach (GameObject go in unloaded)
+                if (go.activeInHierarchy) Deaden(go);
+            foreach (GameObject go in unloaded) DestroyNow(go);
             building++;
             try { scenes[name](); }
             finally { building--; }
