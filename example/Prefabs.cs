@@ -9,7 +9,7 @@ using static Build;
 /// </summary>
 public static class Prefabs
 {
-    public const int CarCount = 4, PartCount = 3, OpponentCount = 3;
+    public const int CarCount = 4, PartCount = 3, OpponentCount = 4;
     public static readonly string[] RaceTypes = { "Race", "Knockout", "Time Trial", "Drift" };
 
     public static GameObject[] playerCars, enemyCars, managers;

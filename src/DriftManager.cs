@@ -124,7 +124,8 @@ public class DriftManager : GameManager
             ShipAI ai = playerCar.gameObject.AddComponent<ShipAI>();
             ai.wayPointGroup = wayPointGroup;
             ai.currentWaypoint = playerCar.currentWayPoint + 2;
-            playerCar.DisableCar();
+            playerCar.movement.playerInput.EnableAI();
+            playerCar.EnableCar();
            
         }
 
@@ -151,7 +152,8 @@ public class DriftManager : GameManager
         ShipAI ai = playerCar.gameObject.AddComponent<ShipAI>();
         ai.wayPointGroup = wayPointGroup;
         ai.currentWaypoint = playerCar.currentWayPoint + 2;
-        playerCar.DisableCar();
+        playerCar.movement.playerInput.EnableAI();
+        playerCar.EnableCar();
       
     }
 
