@@ -70,9 +70,10 @@ public class MenuTests
     }
 
     [Fact]
-    public void J4_EachUpgradeRaisesItsStatCountsItChargesAndRelabels()
+    public void J4_EachUpgradeRaisesItsStatCountsItChargesTheShownPriceAndRelabels()
     {
         Play.Start();
+        D.balance = 5000;
         var names = new[] { "Speed", "Accel", "Handling", "Nos" };
         var gain = new[] { 5f, 2f, 0.2f, 0.2f };
         var car = D.carData[0];
@@ -86,10 +87,16 @@ public class MenuTests
             Do("click UpgradeButton");
             Assert.Equal(before + gain[id], Stats(car)[id], 3);
             Assert.Equal(2, new[] { car.SpeedUpgradeCount, car.AccelUpgradeCount, car.HandllingUpgradeCount, car.nosUpgradeCount }[id]);
-            Assert.True(D.balance < balance);
-            Assert.NotEqual(label, Play.Shown("UpgradePrice"));
+            Assert.Equal("<color=yellow>$" + (balance - D.balance) + "</color>", label);
+            string next = Play.Shown("UpgradePrice");
+            Assert.NotEqual(label, next);
+            Do("SetupUpgradeImage " + id);
+            Assert.Equal(next, Play.Shown("UpgradePrice"));
         }
         Assert.Contains("SpeedSlider = 105/150", Play.Screen());
+        // Another car's tab shows that car's own count: the Comet's first speed upgrade.
+        Do("ChangeVehicle 3", "SetupUpgradeImage 0");
+        Assert.Equal("<color=yellow>$405</color>", Play.Shown("UpgradePrice"));
     }
 
     [Fact]
@@ -130,6 +137,7 @@ public class MenuTests
         Assert.Contains("$500", Play.Shown("ConfirmationText"));
         Do("click OK");
         Assert.Equal((1500, 1), (D.balance, D.carData[0].bonnetSticker));
+        Assert.Null(Play.Shown("StickerBuyLabel"));
         Do("ChangeSideSticker 2");
         Assert.Equal("Buy 100", Play.Shown("StickerBuyLabel"));
         Do("click StickerBuy");
@@ -178,7 +186,7 @@ public class MenuTests
         Do("call ChapterScroll GoToScreen 0");
         Assert.False(Play.IsOpen("ChapterLock"));
         D.levelsCompleted[0] = 1;
-        Do("call LevelSelection UnlockLevels", "click Level4");
+        Do("click CareerButton", "click Level4");
         Assert.Null(Play.Shown("LevelName"));
         Assert.Equal((true, false), (selection.completedImages[0].activeSelf, selection.completedImages[1].activeSelf));
         Do("click Level2");
@@ -270,8 +278,8 @@ public class MenuTests
         Play.Start();
         var wrong = new List<string>();
         foreach (var (what, steps, price) in new[] { ("car", "ChangeVehicle 3|click BuyButton", 800),
-            ("speed", "ChangeVehicle 0|SetupUpgradeImage 0|click UpgradeButton", 405), ("accel", "SetupUpgradeImage 1|click UpgradeButton", 405),
-            ("handling", "SetupUpgradeImage 2|click UpgradeButton", 405), ("nos", "SetupUpgradeImage 3|click UpgradeButton", 405),
+            ("speed", "ChangeVehicle 0|SetupUpgradeImage 0|click UpgradeButton", 405), ("accel", "SetupUpgradeImage 1|click UpgradeButton", 474),
+            ("handling", "SetupUpgradeImage 2|click UpgradeButton", 534), ("nos", "SetupUpgradeImage 3|click UpgradeButton", 595),
             ("texture", "ChangeCarTexture 0", 200), ("bonnet sticker", "ChangeBonnetSticker 0|click StickerBuy", 500),
             ("side sticker", "ChangeSideSticker 0|click StickerBuy", 100), ("rim", "ChangeCarRim 1", 300), ("horn", "ChangeHorn 0", 1000),
             ("spoiler", "ChangeSpoiler 0", 400), ("top light", "ChangeTopLights 0", 500), ("plate", "ChangeProtectionPlates 0", 500) })
@@ -360,7 +368,7 @@ public class MenuTests
         Assert.Contains("SpeedSlider = 110/150", Play.Screen());
         Assert.False(Play.IsOpen("CarLock"));
         Assert.Equal(1, D.achievements[0].currentAmount);
-        Do("call LevelSelection UnlockLevels");
+        Do("click CareerButton");
         var selection = Play.Find<LevelSelection>();
         Assert.True(selection.completedImages[0].activeSelf && selection.chapters[1].interactable && !selection.chapters[2].interactable);
     }

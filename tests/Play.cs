@@ -21,9 +21,6 @@ public static class Play
         if (!restart)
             SaveFolder = Path.Combine(Path.GetTempPath(), "hover-tests", Guid.NewGuid().ToString("N"));
         UnityEngine.Random.InitState(7);
-        // A new process would start with an empty race record.
-        var record = PlayerRunTimeData.Instance;
-        record.pos = record.levelScore = record.posScore = record.total = record.takeDowns = 0;
         Host.Boot(SaveFolder);
     }
 

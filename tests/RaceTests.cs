@@ -53,6 +53,12 @@ static class Race
         }
     }
 
+    /// <summary>Fires the NOS off the line, to lead from the start.</summary>
+    public static void Getaway()
+    {
+        Do("hold Vertical 1", "hold Jump 1", "wait 0.05", "hold Jump 0", "wait 1");
+    }
+
     public static void DriveLaps(int laps, float cruise = 40)
     {
         Drive(() => Player.currentLap >= laps, cruise);
@@ -76,7 +82,7 @@ public class RaceTests
         Assert.Equal(grid[grid.Length - 1].position.x, player.transform.position.x, 1);
         Assert.Equal(Data.carData[0].carSpeed, player.movement.terminalVelocity);
         Assert.Equal(Data.playerName, player.riderName);
-        Assert.Equal(3, Race.Opponents.Count);
+        Assert.Equal(Prefabs.OpponentCount, Race.Opponents.Count);
         Assert.All(Race.Manager.cars, c => Assert.True(c.isActive));
         Assert.NotNull(GameObject.Find("Tutorial(Clone)"));
         Assert.Null(GameObject.Find("Traffic"));
@@ -145,13 +151,14 @@ public class RaceTests
     public void J18_WaypointZeroClosesALapAndTheHudShowsPositionLapsAndProgress()
     {
         Race.Free(Race.RaceType, laps: 2);
+        Race.Getaway();
         Race.DriveLaps(1);
         Assert.Equal(1, Race.Player.currentLap);
         Assert.Equal("FinalLap", Shown("MainNotification"));
         Assert.InRange(Race.Player.totalLapTime, 5, 20);
         Do("wait 0.1");
         Assert.Equal("Laps 1/2", Shown("LapsHud"));
-        Assert.Equal("POS\t\t1/4", Shown("PositionHud"));
+        Assert.Equal("POS\t\t1/5", Shown("PositionHud"));
         Assert.InRange(int.Parse(Shown("Progress").TrimEnd('%')), 40, 60);
     }
 
@@ -178,6 +185,7 @@ public class RaceTests
     {
         Race.Career(0);
         int balance = Data.balance;
+        Race.Getaway();
         Race.DriveToTheEnd();
         Assert.Equal(1, Race.Manager.playerPosition);
         Assert.Equal(balance + 50 + 100, Saved.balance);
@@ -197,7 +205,7 @@ public class RaceTests
 
         Do("call PlayerCanvas ShowLeaderboard");
         var rows = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Image>().Where(i => i.name == "LeaderboardRow(Clone)").ToList();
-        Assert.Equal(4, rows.Count);
+        Assert.Equal(Prefabs.OpponentCount + 1, rows.Count);
         Assert.Equal(Color.green, rows.Single(r => r.GetComponentsInChildren<TMPro.TextMeshProUGUI>()[1].text == "Player").color);
         Assert.Equal("1", rows[0].GetComponentsInChildren<TMPro.TextMeshProUGUI>()[0].text);
     }
@@ -224,19 +232,25 @@ public class RaceTests
     [Fact]
     public void J20_KnockoutRemovesTheLastCarEachLapAndTheLeaderWins()
     {
-        Race.Free(Race.Knockout, laps: 2);
+        Race.Free(Race.Knockout, laps: 4);
         int balance = Data.balance;
+        Race.Getaway();
         Race.DriveLaps(1);
-        Assert.Equal(3, Race.Manager.cars.Count);
+        Assert.Equal(Prefabs.OpponentCount, Race.Manager.cars.Count);
         Assert.Equal(1, Race.Opponents.Count(o => !o.isActive));
         Race.DriveToTheEnd();
+        Assert.Equal(1, Race.Manager.playerPosition);
         Assert.Equal(balance + 50 + 100, Saved.balance);
+        Assert.True(Logged("Level Complete9") && !Logged("Level Failed9"));
 
+        // Knocked out: the end panel pays once.
         Race.Free(Race.Knockout);
+        balance = Data.balance;
         Do("wait 8");
         Race.DriveLaps(1, cruise: 25);
         Assert.True(Race.Manager.gameover);
         Assert.True(Logged("Level Failed9"));
+        Assert.Equal(balance + 10 + 20, Saved.balance);
     }
 
     [Fact]
@@ -244,7 +258,8 @@ public class RaceTests
     {
         Race.Free(Race.TimeTrial);
         var trial = (TimeTrailManager)Race.Manager;
-        Assert.StartsWith("1:", Shown("Timer"));
+        // The clock waits for the countdown: 100 s are left when the cars are let go.
+        Assert.Equal("1:39", Shown("Timer"));
         Do("hold Vertical 1", "wait 2.5");
         float before = trial.timeFoRace;
         Do("wait 1");
@@ -262,7 +277,7 @@ public class RaceTests
         collided.DynamicInvoke();
         Assert.Equal(before - 2, trial.timeFoRace);
 
-        Do("hold Vertical 0", "wait 90");
+        Do("hold Vertical 0", "wait 95");
         Assert.True(trial.gameover);
         Assert.True(IsOpen("EndLevelPanel"));
         Assert.True(Logged("Level Failed9"));
@@ -279,8 +294,11 @@ public class RaceTests
         Do("wait 22");
         Assert.True(Race.Manager.gameover);
         Assert.Equal(balance + 50 + 100, Saved.balance);
+        AssertTheAiDrivesThePlayersCar();
 
+        // The next race in the same run pays only its own record: the failed reward.
         Race.Free(Race.Drift);
+        balance = Data.balance;
         var drift = (DriftManager)Race.Manager;
         Do("hold Vertical 1", "wait 2.5");
         float before = drift.timeFoRace;
@@ -289,13 +307,22 @@ public class RaceTests
         Do("hold Vertical 0", "wait 95");
         Assert.True(drift.gameover);
         Assert.True(Logged("Level Failed9"));
+        Assert.Equal(balance + 20, Saved.balance);
+        AssertTheAiDrivesThePlayersCar();
+    }
+
+    static void AssertTheAiDrivesThePlayersCar()
+    {
         Assert.NotNull(Race.Player.GetComponent<ShipAI>());
+        Do("hold Vertical 0", "hold Brake 0", "wait 3");
+        Assert.True(Race.Player.movement.speed > 10);
     }
 
     [Fact]
     public void J23_RammingOnNosTakesACarDownAndAPickupRefillsNos()
     {
-        Race.Free(Race.RaceType);
+        // An upgraded car (three acceleration upgrades) cuts across its neighbour off the line.
+        Race.Career(0, () => Data.carData[0].carAccel = 23);
         Do("hold Vertical 1", "hold Horizontal -1", "wait 0.3", "hold Jump 1", "wait 0.05", "hold Jump 0", "wait 1.5");
         Assert.Equal(1, PlayerRunTimeData.Instance.takeDowns);
         Assert.Equal("Racer TakeDown", Shown("MainNotification"));
@@ -306,6 +333,12 @@ public class RaceTests
         movement.nosAmount = 1.8f;
         movement.IncreamentNos();
         Assert.Equal(movement.maxNos, movement.nosAmount);
+
+        // Back to the menu and into the next race: its end panel counts none of the last race's take-downs.
+        Do("wait 41", "call PlayerCanvas ChangeScene Menu", "wait 5.1", "call LevelSelection SelectLevel 1", "call LevelSelection SelecChapterLevel 1",
+            "click CareerButton", "call LevelSelection StartLevel", "wait 5.1", "wait 16.1", "wait 8");
+        Race.DriveLaps(1, cruise: 25);
+        Assert.Equal("0x 20", Shown("TakeDowns"));
     }
 
     [Fact]
@@ -330,6 +363,7 @@ public class RaceTests
         Assert.True(IsOpen("Loading"));
         Do("wait 3");
         Assert.NotNull(Find<VehicleSelection>());
+        Assert.False(Logged("Error"));
     }
 
     [Fact]
