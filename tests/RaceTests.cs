@@ -32,6 +32,12 @@ static class Race
     {
         Start();
         prepare?.Invoke();
+        EnterLevel(level);
+    }
+
+    /// <summary>From the menu, a career level up to the moment the cars are let go.</summary>
+    public static void EnterLevel(int level)
+    {
         Do("call LevelSelection SelectLevel " + level, "call LevelSelection SelecChapterLevel " + level % MenuScene.LevelsPerChapter,
             "click CareerButton", "call LevelSelection StartLevel", "wait 5.1", "wait 16.1");
     }
@@ -335,8 +341,9 @@ public class RaceTests
         Assert.Equal(movement.maxNos, movement.nosAmount);
 
         // Back to the menu and into the next race: its end panel counts none of the last race's take-downs.
-        Do("wait 41", "call PlayerCanvas ChangeScene Menu", "wait 5.1", "call LevelSelection SelectLevel 1", "call LevelSelection SelecChapterLevel 1",
-            "click CareerButton", "call LevelSelection StartLevel", "wait 5.1", "wait 16.1", "wait 8");
+        Do("wait 41", "call PlayerCanvas ChangeScene Menu", "wait 5.1");
+        Race.EnterLevel(1);
+        Do("wait 8");
         Race.DriveLaps(1, cruise: 25);
         Assert.Equal("0x 20", Shown("TakeDowns"));
     }
