@@ -171,7 +171,7 @@ public class Car : MonoBehaviour, IUpdateOptimizer
 
             // Passing waypoint 0 closes a lap. The running total is banked in LastLapDistance
             // first, so progress keeps growing across laps instead of dropping back to zero.
-            if(currentWayPoint==0)
+            if(currentWayPoint==0 && other.CompareTag("WayPoint"))
             {
                 currentLap++;
                 LastLapDistance=myTotalDistance;

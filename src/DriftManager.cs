@@ -91,7 +91,7 @@ public class DriftManager : GameManager
         GetDriftUpdate();
         PlayerCanvas.Instance.ShowDistancePrecentage(targetDrifAmount, currentDriftAmount);
        
-        if (currentDriftAmount >= targetDrifAmount )
+        if (!gameover && currentDriftAmount >= targetDrifAmount )
         {
             EndRace();
             PlayerCanvas.Instance.Analytics("Level Complete" + DataHandler.Instance.selectedLevelIndex);

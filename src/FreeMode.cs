@@ -139,6 +139,7 @@ public class FreeMode : MonoBehaviour
         // e.g. 1500.
         RuntimeData.Instance.levels[DataHandler.Instance.selectedLevelIndex].levelTime = (currentLaps * 60)+40;
         RuntimeData.Instance.levels[DataHandler.Instance.selectedLevelIndex].driftAmount = 500*currentLaps;
+        StopAllCoroutines();
         StartCoroutine(ChangeLoadLevel());
 
     }

@@ -117,8 +117,8 @@ public class GameManager : MonoBehaviour
         PlayerRunTimeData record = PlayerRunTimeData.Instance;
         record.pos = record.levelScore = record.posScore = record.total = record.takeDowns = 0;
         
-        // Lap count comes from the level's manager prefab, not from this scene's value.
-        lapsCount = RuntimeData.Instance.levels[DataHandler.Instance.selectedLevelIndex].managerPrefab.GetComponent<GameManager>().lapsCount;
+        // Lap count comes from the level, where the free race menu writes its chosen laps.
+        lapsCount = RuntimeData.Instance.levels[DataHandler.Instance.selectedLevelIndex].laps;
        
 
         SetupTraffic();

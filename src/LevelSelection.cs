@@ -56,6 +56,7 @@ public class LevelSelection : MonoBehaviour {
     }
     public void StartLevel()
     {
+        StopAllCoroutines();
         StartCoroutine(ChangeLoadLevel());
         
     }

@@ -12,6 +12,7 @@ public class MultiColorFog:MonoBehaviour
     /// </summary>
     void OnRenderImage(RenderTexture src,RenderTexture dest)
     {
+        material.SetFloat("_Intensity",intensity);
         Graphics.Blit(src,dest,material);
     }
 }

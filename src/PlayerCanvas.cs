@@ -74,7 +74,7 @@ public class PlayerCanvas : MonoBehaviour
     {
         int minutes = Mathf.FloorToInt(time / 60F);
         int seconds = Mathf.FloorToInt(time % 60F);
-        int mils = Mathf.FloorToInt(time * 10F);
+        int mils = Mathf.FloorToInt(time * 10F % 10F);
 
         timeTillStart.text = minutes + ":" + seconds + ":" + mils;
     }

@@ -36,7 +36,7 @@ public class RaceManager : GameManager
         CountDown();
         StartEnemyCars();
         base.Start();
-        // Laps are read after base.Start, so nothing in base.Start sees this level's lap count.
+        // The level's lap count, as base.Start read it, also sets the player's maxLaps.
         lapsCount = RuntimeData.Instance.levels[DataHandler.Instance.selectedLevelIndex].laps;
         playerCar.maxLaps = lapsCount;
     }

@@ -408,12 +408,13 @@ public class VehicleSelection : MonoBehaviour
         SetupColorPicker(id);
     }
     /// <summary>
-    /// Listeners are added on each call and never removed, so earlier cars' lambdas keep receiving
-    /// picker changes after a vehicle switch.
+    /// The earlier listeners are removed, so the pickers recolour only this car.
     /// </summary>
     private void SetupColorPicker(int index)
     {
         MeshRenderer body = vehicleShowCase[index].GetComponentInChildren<MeshRenderer>();
+        primaryPicker.onValueChanged.RemoveAllListeners();
+        secondaryPicker.onValueChanged.RemoveAllListeners();
         primaryPicker.onValueChanged.AddListener(color =>
         {
             body.material.SetColor("_Color", color);
@@ -456,9 +457,9 @@ public class VehicleSelection : MonoBehaviour
             MainMenu.Instance.okBtn.onClick.RemoveAllListeners();
             textureIndex = index;
             int bal = DataHandler.Instance.data.balance;
-            // The check uses greater-than, so a balance of exactly the price is treated as
-            // insufficient; the same holds for every accessory purchase below.
-            if (bal > 200)
+            // A balance of exactly the price is enough; the same holds for every accessory
+            // purchase below.
+            if (bal >= 200)
             {
                 MainMenu.Instance.confirmationString = "Are You Sure <color=blue> $200 </color>";
                 MainMenu.Instance.confirmationPanel.SetActive(true);
@@ -516,7 +517,7 @@ public class VehicleSelection : MonoBehaviour
     {
         MainMenu.Instance.okBtn.onClick.RemoveAllListeners();
         int bal = DataHandler.Instance.data.balance;
-        if (bal > 500)
+        if (bal >= 500)
         {
             MainMenu.Instance.confirmationString = "Are You Sure <color=blue> $500 </color>";
             MainMenu.Instance.confirmationPanel.SetActive(true);
@@ -574,7 +575,7 @@ public class VehicleSelection : MonoBehaviour
     {
         MainMenu.Instance.okBtn.onClick.RemoveAllListeners();
         int bal = DataHandler.Instance.data.balance;
-        if (bal > 100)
+        if (bal >= 100)
         {
             MainMenu.Instance.confirmationString = "Are You Sure <color=blue> $100 </color>";
             MainMenu.Instance.confirmationPanel.SetActive(true);
@@ -613,7 +614,7 @@ public class VehicleSelection : MonoBehaviour
             MainMenu.Instance.okBtn.onClick.RemoveAllListeners();
             rimIndex = index;
             int bal = DataHandler.Instance.data.balance;
-            if (bal > DataHandler.Instance.data.rimPrices[index])
+            if (bal >= DataHandler.Instance.data.rimPrices[index])
             {
                 MainMenu.Instance.confirmationString = "Are You Sure <color=blue>$" + DataHandler.Instance.data.rimPrices[index] + "</color>";
                 MainMenu.Instance.confirmationPanel.SetActive(true);
@@ -657,7 +658,7 @@ public class VehicleSelection : MonoBehaviour
             MainMenu.Instance.okBtn.onClick.RemoveAllListeners();
             hornIndex = index;
             int bal = DataHandler.Instance.data.balance;
-            if (bal > 1000)
+            if (bal >= 1000)
             {
                 MainMenu.Instance.confirmationString = "Are You Sure <color=blue>$1000</color>";
                 MainMenu.Instance.confirmationPanel.SetActive(true);
@@ -700,7 +701,7 @@ public class VehicleSelection : MonoBehaviour
             MainMenu.Instance.okBtn.onClick.RemoveAllListeners();
             spoilerIndex = index;
             int bal = DataHandler.Instance.data.balance;
-            if (bal > DataHandler.Instance.data.spoilerPrices[index])
+            if (bal >= DataHandler.Instance.data.spoilerPrices[index])
             {
                 MainMenu.Instance.confirmationString = "Are You Sure <color=blue>$" + DataHandler.Instance.data.spoilerPrices[index] + "</color>";
                 MainMenu.Instance.confirmationPanel.SetActive(true);
@@ -741,7 +742,7 @@ public class VehicleSelection : MonoBehaviour
             MainMenu.Instance.okBtn.onClick.RemoveAllListeners();
             toplightIndex = index;
             int bal = DataHandler.Instance.data.balance;
-            if (bal > 500)
+            if (bal >= 500)
             {
                 MainMenu.Instance.confirmationString = "Are You Sure <color=blue>$500</color>";
                 MainMenu.Instance.confirmationPanel.SetActive(true);
@@ -781,7 +782,7 @@ public class VehicleSelection : MonoBehaviour
             MainMenu.Instance.okBtn.onClick.RemoveAllListeners();
             plateIndex = index;
             int bal = DataHandler.Instance.data.balance;
-            if (bal > 500)
+            if (bal >= 500)
             {
                 MainMenu.Instance.confirmationString = "Are You Sure <color=blue>$500</color>";
                 MainMenu.Instance.confirmationPanel.SetActive(true);

@@ -347,8 +347,8 @@ public class VehicleVFX : VehicleAVFX, IUpdateOptimizer
 
             int minutes = Mathf.FloorToInt(car.totalLapTime / 60f);
             int seconds = Mathf.FloorToInt(car.totalLapTime % 60f);
-            // This last field is the total time in tenths of a second, not its remainder.
-            int miliseconds = Mathf.FloorToInt(car.totalLapTime * 10f);
+            // This last field is the tenths of a second.
+            int miliseconds = Mathf.FloorToInt(car.totalLapTime * 10f % 10f);
             NotificationManager.Instance.SmallNotifNormal("Lap Time " + minutes + ":" + seconds + ":" + miliseconds);
         }
     }

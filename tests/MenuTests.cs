@@ -273,7 +273,7 @@ public class MenuTests
     // ---- rules and branches ----
 
     [Fact]
-    public void Money_TooLittleShowsInsufficientForEveryKindOfPurchase_ExactlyThePriceBuysOnlyACar()
+    public void Money_TooLittleShowsInsufficientForEveryKindOfPurchase_ExactlyThePriceBuys()
     {
         Play.Start();
         var wrong = new List<string>();
@@ -295,8 +295,8 @@ public class MenuTests
         Do("ChangeVehicle 3", "click BuyButton", "click OK");
         Assert.Equal(0, D.balance);
         D.balance = 200;
-        Do("ChangeCarTexture 1");
-        Assert.True(Play.IsOpen("InsufficientPanel"));
+        Do("ChangeCarTexture 1", "click OK");
+        Assert.Equal((0, 1), (D.balance, D.carTexture[1]));
     }
 
     [Fact]

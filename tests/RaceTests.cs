@@ -162,10 +162,20 @@ public class RaceTests
         Assert.Equal(1, Race.Player.currentLap);
         Assert.Equal("FinalLap", Shown("MainNotification"));
         Assert.InRange(Race.Player.totalLapTime, 5, 20);
+        // A tunnel entered while still at waypoint 0 closes no lap.
+        var tunnel = GameObject.Find("Tunnel").transform;
+        tunnel.rotation = Race.Player.transform.rotation;
+        tunnel.position = Race.Player.transform.position;
         Do("wait 0.1");
         Assert.Equal("Laps 1/2", Shown("LapsHud"));
         Assert.Equal("POS\t\t1/5", Shown("PositionHud"));
         Assert.InRange(int.Parse(Shown("Progress").TrimEnd('%')), 40, 60);
+
+        // A free drift keeps the laps chosen in the menu.
+        Race.Free(Race.Drift, laps: 2);
+        Race.Getaway();
+        Race.DriveLaps(1);
+        Assert.Equal("FinalLap", Shown("MainNotification"));
     }
 
     [Fact]
