@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI.Extensions;
 using Xunit;
 
-/// <summary>The menu scene's jobs (J1-J14), then the rules and branches they rest on.</summary>
+/// <summary>What the player does in the menu, then the rules and branches they rest on.</summary>
 [Collection("Engine")]
 public class MenuTests
 {
@@ -20,10 +20,10 @@ public class MenuTests
 
     static float[] Stats(CarData c) => new[] { c.carSpeed, c.carAccel, c.handelling, c.nos };
 
-    // ---- one test a job ----
+    // ---- what the player does ----
 
     [Fact]
-    public void J1_FirstStartWritesTheNewGameSave_ALaterStartLoadsIt()
+    public void FirstStartWritesTheNewGameSave_ALaterStartLoadsIt()
     {
         Play.Start();
         Assert.Equal((2000, 2000), (Play.Saved.balance, D.balance));
@@ -33,7 +33,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J2_ChangeVehicleShowsOnlyThatCarWithItsSavedLookSpecsAndPrice_LockedOnesCannotBeBought()
+    public void ChangeVehicleShowsOnlyThatCarWithItsSavedLookSpecsAndPrice_LockedOnesCannotBeBought()
     {
         Play.Start();
         D.rims[2] = D.horns[1] = D.sideStickers[0] = 1;
@@ -56,7 +56,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J3_BuyingACarAsksThePriceThenChargesItAndUnlocksTheGarage()
+    public void BuyingACarAsksThePriceThenChargesItAndUnlocksTheGarage()
     {
         Play.Start();
         Do("ChangeVehicle 3", "click BuyButton");
@@ -70,7 +70,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J4_EachUpgradeRaisesItsStatCountsItChargesTheShownPriceAndRelabels()
+    public void EachUpgradeRaisesItsStatCountsItChargesTheShownPriceAndRelabels()
     {
         Play.Start();
         D.balance = 5000;
@@ -100,7 +100,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J5_PaintingUsesThePaletteAndThePickersRecolourTheBody()
+    public void PaintingUsesThePaletteAndThePickersRecolourTheBody()
     {
         Play.Start();
         Do("ChangeCarColor 2");
@@ -111,7 +111,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J6_BodyTextureIsBoughtAppliedAndRemovedBackToTheCarsOwnLook()
+    public void BodyTextureIsBoughtAppliedAndRemovedBackToTheCarsOwnLook()
     {
         Play.Start();
         Do("ChangeCarTexture 1");
@@ -127,7 +127,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J7_StickersArePreviewedBoughtResetAndRemoved()
+    public void StickersArePreviewedBoughtResetAndRemoved()
     {
         Play.Start();
         Do("ChangeBonnetSticker 1");
@@ -152,7 +152,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J8_PartsAreBoughtFittedOneOfAKindAndSaved()
+    public void PartsAreBoughtFittedOneOfAKindAndSaved()
     {
         Play.Start();
         D.balance = 5000;
@@ -176,7 +176,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J9_CareerChapterLevelAndStart()
+    public void CareerChapterLevelAndStart()
     {
         Play.Start();
         var selection = Play.Find<LevelSelection>();
@@ -202,7 +202,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J10_FreeRaceSetupFillsTheLastLevelSlotAndLoadsTheTrack()
+    public void FreeRaceSetupFillsTheLastLevelSlotAndLoadsTheTrack()
     {
         Play.Start();
         Do("click FreeModeButton", "call FreeMode RightTracks", "call FreeMode RightRaceType", "call FreeMode RightTraffic", "call FreeMode RightLaps", "call FreeMode RightLaps");
@@ -219,7 +219,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J11_AchievementKeysCountAreSavedAndListed()
+    public void AchievementKeysCountAreSavedAndListed()
     {
         Play.Start();
         Do("key A", "key L", "key L", "key G");
@@ -234,7 +234,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J12_LogoOpensThePage()
+    public void LogoOpensThePage()
     {
         Play.Start();
         Do("call Url_Logo OnClickLogo");
@@ -242,7 +242,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J13_VrCursorFollowsTheMouseHoversAndClicksTheButtonUnderIt()
+    public void VrCursorFollowsTheMouseHoversAndClicksTheButtonUnderIt()
     {
         Play.Start();
         Do("mouse 500 400", "wait 0.1");
@@ -256,7 +256,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J14_VisualiserMovesWithTheMusicAndSettlesInSilence()
+    public void VisualiserMovesWithTheMusicAndSettlesInSilence()
     {
         Play.Start();
         Do("wait 1");

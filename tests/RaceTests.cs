@@ -80,7 +80,7 @@ static class Race
 public class RaceTests
 {
     [Fact]
-    public void J15_RaceStartsWithThePlayersCarOnTheGridAndTheHudAfterTheCountdown()
+    public void RaceStartsWithThePlayersCarOnTheGridAndTheHudAfterTheCountdown()
     {
         Race.Career(0);
         var player = Race.Player;
@@ -103,7 +103,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J16_TheCarHoversAcceleratesTurnsBrakesAndFiresNos()
+    public void TheCarHoversAcceleratesTurnsBrakesAndFiresNos()
     {
         Race.Free(Race.TimeTrial);
         var car = Race.Player;
@@ -131,7 +131,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J16_OnAPhoneThrottleIsFullTiltSteersAndTouchesBrakeOrFireNos()
+    public void OnAPhoneThrottleIsFullTiltSteersAndTouchesBrakeOrFireNos()
     {
         Race.Free(Race.TimeTrial);
         var input = Race.Player.movement.playerInput;
@@ -146,7 +146,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J17_OpponentsDriveRoundTheWaypoints()
+    public void OpponentsDriveRoundTheWaypoints()
     {
         Race.Free(Race.RaceType);
         Do("wait 10");
@@ -154,7 +154,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J18_WaypointZeroClosesALapAndTheHudShowsPositionLapsAndProgress()
+    public void WaypointZeroClosesALapAndTheHudShowsPositionLapsAndProgress()
     {
         Race.Free(Race.RaceType, laps: 2);
         Race.Getaway();
@@ -179,7 +179,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J18_WrongWayIsFlaggedAndWreckedOpponentsComeBack()
+    public void WrongWayIsFlaggedAndWreckedOpponentsComeBack()
     {
         Race.Free(Race.RaceType);
         Do("hold Vertical 0.5", "hold Horizontal -1", "wait 3");
@@ -197,7 +197,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J19_J24_WinningACareerRacePaysSavesMarksTheLevelAndFillsTheEndPanel()
+    public void WinningACareerRacePaysSavesMarksTheLevelAndFillsTheEndPanel()
     {
         Race.Career(0);
         int balance = Data.balance;
@@ -227,7 +227,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J19_OtherPlacesPayLessAndTheThirdLevelOfAChapterUnlocksTheNext()
+    public void OtherPlacesPayLessAndTheThirdLevelOfAChapterUnlocksTheNext()
     {
         Race.Free(Race.RaceType);
         Do("wait 6");
@@ -246,7 +246,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J20_KnockoutRemovesTheLastCarEachLapAndTheLeaderWins()
+    public void KnockoutRemovesTheLastCarEachLapAndTheLeaderWins()
     {
         Race.Free(Race.Knockout, laps: 4);
         int balance = Data.balance;
@@ -270,7 +270,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J21_J23_TimeTrialChargesAWallHitWhichPushesTheCarOffAndEndsWithTheClock()
+    public void TimeTrialChargesAWallHitWhichPushesTheCarOffAndEndsWithTheClock()
     {
         Race.Free(Race.TimeTrial);
         var trial = (TimeTrailManager)Race.Manager;
@@ -300,7 +300,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J22_DriftingFillsTheObjectiveAndRunningOutOfTimeFails()
+    public void DriftingFillsTheObjectiveAndRunningOutOfTimeFails()
     {
         Race.Free(Race.Drift);
         int balance = Data.balance;
@@ -335,7 +335,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J23_RammingOnNosTakesACarDownAndAPickupRefillsNos()
+    public void RammingOnNosTakesACarDownAndAPickupRefillsNos()
     {
         // An upgraded car (three acceleration upgrades) cuts across its neighbour off the line.
         Race.Career(0, () => Data.carData[0].carAccel = 23);
@@ -359,7 +359,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J24_PauseAdsAnalyticsAndBackToTheMenu()
+    public void PauseAdsAnalyticsAndBackToTheMenu()
     {
         Race.Free(Race.TimeTrial);
         Do("call PlayerCanvas Pause");
@@ -384,7 +384,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J24_CameraEffectsFollowSpeed()
+    public void CameraEffectsFollowSpeed()
     {
         Race.Free(Race.TimeTrial);
         var lens = Find<Cinemachine.CinemachineVirtualCamera>();
@@ -399,7 +399,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J25_OnlyThePlayerInTheTunnelSwitchesTheMixAndTheWeather()
+    public void OnlyThePlayerInTheTunnelSwitchesTheMixAndTheWeather()
     {
         Race.Free(Race.RaceType);
         var mixer = Find<SoundManager>().inGameSnapShot.audioMixer;
@@ -415,14 +415,14 @@ public class RaceTests
     }
 
     [Fact]
-    public void J26_TheTrackVisualiserFollowsTheLowBand()
+    public void TheTrackVisualiserFollowsTheLowBand()
     {
         Race.Free(Race.TimeTrial);
         Assert.True(GameObject.Find("TrackVisualizer").GetComponent<MeshRenderer>().material.GetFloat("_DispAmount") > 0);
     }
 
     [Fact]
-    public void J27_WaypointCollidersAreBuiltOncePerWaypointFacingTheNext()
+    public void WaypointCollidersAreBuiltOncePerWaypointFacingTheNext()
     {
         Race.Free(Race.TimeTrial);
         Do("call WaypointGroup AddWaypointColliders");
@@ -440,7 +440,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J28_TheFogDrawsTheCameraImageThroughItsMaterial()
+    public void TheFogDrawsTheCameraImageThroughItsMaterial()
     {
         Race.Free(Race.TimeTrial);
         var camera = Camera.main;
@@ -452,7 +452,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void J29_TheHoverControllerHoldsTheHeightAndClampsItsOutput()
+    public void TheHoverControllerHoldsTheHeightAndClampsItsOutput()
     {
         Race.Free(Race.TimeTrial);
         float height = Race.Player.transform.position.y;
