@@ -27,8 +27,6 @@ public class AudioVisualizerUI : MonoBehaviour
 
         float height = data[0] * hightMultiplier;
 
-        float height2 = data[3] * hightMultiplier;
-
         Vector3 startScale = Vector3.one;
         Vector3 startRotation = Vector3.one;
 

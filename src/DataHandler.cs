@@ -55,7 +55,6 @@ public class CarData
     public CarData(int id, int color, string carName, bool unlock, bool bought, float accel, float speed, float handling,int price, bool hasSpoiler)
     {
         carID = id;
-        System.Random rnd = new System.Random();
 
         this.color = color;
         this.carName = carName;

@@ -134,7 +134,7 @@ SetupTutorial();
     {
         if(RuntimeData.Instance.levels[DataHandler.Instance.selectedLevelIndex].hasTutorial && RuntimeData.Instance.levels[DataHandler.Instance.selectedLevelIndex].tutorialPrefab!=null)
         {
-            GameObject canvas = Instantiate(RuntimeData.Instance.levels[DataHandler.Instance.selectedLevelIndex].tutorialPrefab);
+            Instantiate(RuntimeData.Instance.levels[DataHandler.Instance.selectedLevelIndex].tutorialPrefab);
         }
     }
 
@@ -320,10 +320,7 @@ SetupTutorial();
 
     public bool IsActiveGame()
     {
-        bool active = false;
-
-
-        return active;
+        return false;
     }
 
     public void ChangeVirtualCameraState(int index)

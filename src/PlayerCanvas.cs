@@ -182,13 +182,10 @@ public class PlayerCanvas : MonoBehaviour
 
     string ConvertToTime(float time)
     {
-        string t = string.Empty;
         int minutes = Mathf.FloorToInt(time / 60F);
         int seconds = Mathf.FloorToInt(time % 60F);
 
-        t = minutes + ":" + seconds;
-
-        return t;
+        return minutes + ":" + seconds;
     }
 
     public void Pause()

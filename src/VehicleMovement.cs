@@ -360,8 +360,6 @@ public class VehicleMovement : MonoBehaviour, IUpdateOptimizer
     /// </summary>
     void CarShake()
     {
-        float overrideSpeed = speed;
-        overrideSpeed = Mathf.Clamp(overrideSpeed, 100, terminalVelocity);
         float speedPercentage = speed / terminalVelocity;
 
         Vector3 tempPos = Random.insideUnitSphere * (speedPercentage * shakeAmount);

@@ -148,7 +148,6 @@ public class VehicleSelection : MonoBehaviour
             buyButton.interactable = true;
             price = DataHandler.Instance.data.carData[id].price;
             buyShip.text = price.ToString();
-            buyShip.text = price.ToString();
             CheckForBuy();
             if (bought)
             {
@@ -441,7 +440,7 @@ public class VehicleSelection : MonoBehaviour
             ChangeCarColor(DataHandler.Instance.data.carData[DataHandler.Instance.selectedCarIndex].color);
             return;
         }
-        bool canBuy = (DataHandler.Instance.data.carTexture[index] == 1) ? true : false;
+        bool canBuy = (DataHandler.Instance.data.carTexture[index] == 1);
         if (canBuy)
         {
             MainMenu.Instance.okBtn.onClick.RemoveAllListeners();
@@ -494,7 +493,7 @@ public class VehicleSelection : MonoBehaviour
             DataHandler.Instance.data.carData[DataHandler.Instance.selectedCarIndex].bonnetSticker = index;
             return;
         }
-        bool canBuy = (DataHandler.Instance.data.bonnetStickers[index] == 1) ? true : false;
+        bool canBuy = (DataHandler.Instance.data.bonnetStickers[index] == 1);
         if (canBuy)
         {
             MainMenu.Instance.okBtn.onClick.RemoveAllListeners();
@@ -552,7 +551,7 @@ public class VehicleSelection : MonoBehaviour
             DataHandler.Instance.data.carData[DataHandler.Instance.selectedCarIndex].sideSticker = index;
             return;
         }
-        bool canBuy = (DataHandler.Instance.data.sideStickers[index] == 1) ? true : false;
+        bool canBuy = (DataHandler.Instance.data.sideStickers[index] == 1);
         if (canBuy)
         {
             MainMenu.Instance.okBtn.onClick.RemoveAllListeners();
@@ -598,7 +597,7 @@ public class VehicleSelection : MonoBehaviour
     /// </summary>
     public void ChangeCarRim(int index)
     {
-        bool canChange = (DataHandler.Instance.data.rims[index] == 1) ? true : false;
+        bool canChange = (DataHandler.Instance.data.rims[index] == 1);
         if (canChange)
         {
             MainMenu.Instance.okBtn.onClick.RemoveAllListeners();
@@ -646,7 +645,7 @@ public class VehicleSelection : MonoBehaviour
             return;
         }
 
-        bool canChange = (DataHandler.Instance.data.horns[index] == 1) ? true : false;
+        bool canChange = (DataHandler.Instance.data.horns[index] == 1);
         if (canChange)
         {
             MainMenu.Instance.okBtn.onClick.RemoveAllListeners();
@@ -689,7 +688,7 @@ public class VehicleSelection : MonoBehaviour
             return;
         }
 
-        bool canChange = (DataHandler.Instance.data.spoilers[index] == 1) ? true : false;
+        bool canChange = (DataHandler.Instance.data.spoilers[index] == 1);
         if (canChange)
         {
             MainMenu.Instance.okBtn.onClick.RemoveAllListeners();
@@ -730,7 +729,7 @@ public class VehicleSelection : MonoBehaviour
             return;
         }
 
-        bool canChange = (DataHandler.Instance.data.topLights[index] == 1) ? true : false;
+        bool canChange = (DataHandler.Instance.data.topLights[index] == 1);
         if (canChange)
         {
             MainMenu.Instance.okBtn.onClick.RemoveAllListeners();
@@ -770,7 +769,7 @@ public class VehicleSelection : MonoBehaviour
         {
             return;
         }
-        bool canChange = (DataHandler.Instance.data.protectionPlates[index] == 1) ? true : false;
+        bool canChange = (DataHandler.Instance.data.protectionPlates[index] == 1);
         if (canChange)
         {
             MainMenu.Instance.okBtn.onClick.RemoveAllListeners();
