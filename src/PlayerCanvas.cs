@@ -74,21 +74,21 @@ public class PlayerCanvas : MonoBehaviour
     {
         int minutes = Mathf.FloorToInt(time / 60F);
         int seconds = Mathf.FloorToInt(time % 60F);
-        int mils = Mathf.FloorToInt(time * 10F % 10F);
+        int tenths = Mathf.FloorToInt(time * 10F % 10F);
 
-        timeTillStart.text = minutes + ":" + seconds + ":" + mils;
+        timeTillStart.text = minutes + ":" + seconds + ":" + tenths;
     }
-    public void UpdateBoostSlider(float val, float maxNos)
+    public void UpdateBoostSlider(float nosAmount, float maxNos)
     {
         boostSlider.maxValue = maxNos;
-        boostSlider.value = val;
+        boostSlider.value = nosAmount;
     }
     public void ShowDistancePrecentage(float maxVal, float currVal)
     {
         // Float division, so a maxVal of zero produces Infinity or NaN rather than an exception.
         // For example, 750 of 3000 shows "25%".
-        float val = ((currVal / maxVal) * 100);
-        disPercentage.text = (System.Math.Round(val) + "%");
+        float percentage = ((currVal / maxVal) * 100);
+        disPercentage.text = (System.Math.Round(percentage) + "%");
     }
     public void ShowEndRaceDetail(float time, int pos, float levelScore, float takeDowns, float posScore)
     {
@@ -132,7 +132,7 @@ public class PlayerCanvas : MonoBehaviour
 
     public void ShowLeaderboard()
     {
-        float val = 0;
+        float leaderTime = 0;
         // One row per car, in the order of the cars list. Rank is the index plus one.
         for (int i = 0; i < GameManager.Instance.cars.Count; i++)
         {
@@ -152,11 +152,11 @@ public class PlayerCanvas : MonoBehaviour
             texts[1].text = GameManager.Instance.cars[i].riderName;
             if (i == 0)
             {
-                // val holds the leader's totalLapTime. Other rows add 9 * log2(rank) seconds to
-                // it, for example +9 for rank 2 and +18 for rank 4.
-                val = GameManager.Instance.cars[i].totalLapTime;
+                // Other rows add 9 * log2(rank) seconds to the leader's totalLapTime, for example
+                // +9 for rank 2 and +18 for rank 4.
+                leaderTime = GameManager.Instance.cars[i].totalLapTime;
             }
-            texts[2].text = ConvertToTime((9 * (Mathf.Log(i + 1, 2)) + val));
+            texts[2].text = ConvertToTime((9 * (Mathf.Log(i + 1, 2)) + leaderTime));
             texts[3].text = GameManager.Instance.cars[i].carName;
             texts[4].text = GameManager.Instance.cars[i].movement.terminalVelocity.ToString();
         }
@@ -168,9 +168,9 @@ public class PlayerCanvas : MonoBehaviour
         playerLapTxt.text = currentDrift + "/" + maxDrift;
     }
 
-    public void ShowDrift(bool val,float currentDrift)
+    public void ShowDrift(bool drifting,float currentDrift)
     {
-        if (val)
+        if (drifting)
         {
             hudDriftText.text = currentDrift.ToString();
         }

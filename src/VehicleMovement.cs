@@ -208,43 +208,43 @@ public class VehicleMovement : MonoBehaviour, IUpdateOptimizer
         var forward = Vector3.ProjectOnPlane(transform.forward, groundNorml);
         var groundRot = Quaternion.LookRotation(forward, groundNorml);
 
-        float activeThreshold = 10;
+        float alignRate = 10;
 
         if (!isOnGround)
         {
-            activeThreshold = 1;
+            alignRate = 1;
         }
         // Lerp rate 10 on the ground and 1 in the air, so the car slowly rights itself while
         // airborne.
-        rigidBody.MoveRotation(Quaternion.Lerp(rigidBody.rotation, groundRot, Time.deltaTime * activeThreshold));
+        rigidBody.MoveRotation(Quaternion.Lerp(rigidBody.rotation, groundRot, Time.deltaTime * alignRate));
 
-        float t_driftAmount = normalTurnAmount;
-        float r_driftAmount = normalRollAngle;
+        float currentTurnAmount = normalTurnAmount;
+        float currentRollAngle = normalRollAngle;
 
         if (drifting)
         {
-            r_driftAmount = driftRollAngle;
-            t_driftAmount = driftTurnAmount;
+            currentRollAngle = driftRollAngle;
+            currentTurnAmount = driftTurnAmount;
         }
 
         // Below minimumTurnSpeed the drift turn rate is used, and it is doubled if the car is also
         // drifting.
         if(speed < minimumTurnSpeed)
         {
-            t_driftAmount = driftTurnAmount; // making it act like drift mode by changeing the turn amount because it feels more responsive
+            currentTurnAmount = driftTurnAmount; // making it act like drift mode by changeing the turn amount because it feels more responsive
         }
 
         if (speed < minimumTurnSpeed && drifting)
         {
-            t_driftAmount = driftTurnAmount * 2; // making it act like drift mode by changeing the turn amount because it feels more responsive
+            currentTurnAmount = driftTurnAmount * 2; // making it act like drift mode by changeing the turn amount because it feels more responsive
         }
 
 
-        float targetAngle = r_driftAmount * -playerInput.rudder * velFactor * 2; // get where the body needs to be for visuals
+        float targetAngle = currentRollAngle * -playerInput.rudder * velFactor * 2; // get where the body needs to be for visuals
 
         // Torque is the gap between the requested yaw rate and the current one, so releasing the
         // rudder actively stops the spin.
-        float turnTorque = (playerInput.rudder * t_driftAmount) - rigidBody.angularVelocity.y; // turn the car
+        float turnTorque = (playerInput.rudder * currentTurnAmount) - rigidBody.angularVelocity.y; // turn the car
         rigidBody.AddRelativeTorque(0, turnTorque * velFactor, 0, ForceMode.VelocityChange);
 
         Quaternion targetRotation = transform.rotation * Quaternion.Euler(0, -targetAngle / 2, 0); // get the targetrotation 

@@ -159,15 +159,15 @@ public class VehicleSelection : MonoBehaviour
         return (carUnlocked && bought);
     }
     /// <summary>
-    /// val true enables the locked buttons in white and hides the lock image; false greys them and
-    /// shows it.
+    /// When unlocked, the locked buttons are enabled in white and the lock image is hidden;
+    /// otherwise they are greyed and it is shown.
     /// </summary>
-    private void SetupLockedButtons(bool val)
+    private void SetupLockedButtons(bool unlocked)
     {
         for (int i = 0; i < lockedBtns.Length; i++)
         {
-            lockedBtns[i].interactable = val;
-            if (!val)
+            lockedBtns[i].interactable = unlocked;
+            if (!unlocked)
             {
                 lockedBtns[i].image.color = Color.gray;
             }
@@ -176,7 +176,7 @@ public class VehicleSelection : MonoBehaviour
                 lockedBtns[i].image.color = Color.white;
             }
         }
-        lockImage.SetActive(!val);
+        lockImage.SetActive(!unlocked);
     }
     /// <summary>
     /// Clears old listeners first so each press fires one action; the shared OK button is rewired
@@ -440,8 +440,8 @@ public class VehicleSelection : MonoBehaviour
             ChangeCarColor(DataHandler.Instance.data.carData[DataHandler.Instance.selectedCarIndex].color);
             return;
         }
-        bool canBuy = (DataHandler.Instance.data.carTexture[index] == 1);
-        if (canBuy)
+        bool canChange = (DataHandler.Instance.data.carTexture[index] == 1);
+        if (canChange)
         {
             MainMenu.Instance.okBtn.onClick.RemoveAllListeners();
             body.material.SetTexture("_MainTex", GlobalCarData.Instance.carTextures[index]);
@@ -493,8 +493,8 @@ public class VehicleSelection : MonoBehaviour
             DataHandler.Instance.data.carData[DataHandler.Instance.selectedCarIndex].bonnetSticker = index;
             return;
         }
-        bool canBuy = (DataHandler.Instance.data.bonnetStickers[index] == 1);
-        if (canBuy)
+        bool canChange = (DataHandler.Instance.data.bonnetStickers[index] == 1);
+        if (canChange)
         {
             MainMenu.Instance.okBtn.onClick.RemoveAllListeners();
             bonnetProjectors[DataHandler.Instance.selectedCarIndex].enabled = true;
@@ -551,8 +551,8 @@ public class VehicleSelection : MonoBehaviour
             DataHandler.Instance.data.carData[DataHandler.Instance.selectedCarIndex].sideSticker = index;
             return;
         }
-        bool canBuy = (DataHandler.Instance.data.sideStickers[index] == 1);
-        if (canBuy)
+        bool canChange = (DataHandler.Instance.data.sideStickers[index] == 1);
+        if (canChange)
         {
             MainMenu.Instance.okBtn.onClick.RemoveAllListeners();
             sideProjectors[DataHandler.Instance.selectedCarIndex].enabled = true;

@@ -20,7 +20,7 @@ public class VehicleVFX : VehicleAVFX, IUpdateOptimizer
     MeshFilter[] wheelMeshes;
     RadialBlur radialBlur;
     ChromaticAbriation chromaticAbriation;
-    CinemachineBasicMultiChannelPerlin cinemachineVirtualCamera;
+    CinemachineBasicMultiChannelPerlin cameraNoise;
     CinemachineTransposer virtualCam;
     CinemachineVirtualCamera virtualBase;
     LensSettings virtualLense;
@@ -57,7 +57,7 @@ public class VehicleVFX : VehicleAVFX, IUpdateOptimizer
         radialBlur = FindObjectOfType<RadialBlur>();
         chromaticAbriation = FindObjectOfType<ChromaticAbriation>();
 
-        cinemachineVirtualCamera = GameManager.Instance.virtualCamera.GetComponentInChildren<CinemachineBasicMultiChannelPerlin>();
+        cameraNoise = GameManager.Instance.virtualCamera.GetComponentInChildren<CinemachineBasicMultiChannelPerlin>();
         virtualCam = GameManager.Instance.virtualCamera.GetComponentInChildren<CinemachineTransposer>();
         virtualBase = GameManager.Instance.virtualCamera.GetComponentInChildren<CinemachineVirtualCamera>();
 
@@ -119,9 +119,9 @@ public class VehicleVFX : VehicleAVFX, IUpdateOptimizer
             radialBlur.intensity = speedPercentage * 2;
 
         }
-        if (cinemachineVirtualCamera != null)
+        if (cameraNoise != null)
         {
-            cinemachineVirtualCamera.m_AmplitudeGain = (speedPercentage);
+            cameraNoise.m_AmplitudeGain = (speedPercentage);
         }
 
         if (virtualBase != null)
@@ -347,9 +347,8 @@ public class VehicleVFX : VehicleAVFX, IUpdateOptimizer
 
             int minutes = Mathf.FloorToInt(car.totalLapTime / 60f);
             int seconds = Mathf.FloorToInt(car.totalLapTime % 60f);
-            // This last field is the tenths of a second.
-            int miliseconds = Mathf.FloorToInt(car.totalLapTime * 10f % 10f);
-            NotificationManager.Instance.SmallNotifNormal("Lap Time " + minutes + ":" + seconds + ":" + miliseconds);
+            int tenths = Mathf.FloorToInt(car.totalLapTime * 10f % 10f);
+            NotificationManager.Instance.SmallNotifNormal("Lap Time " + minutes + ":" + seconds + ":" + tenths);
         }
     }
 }
